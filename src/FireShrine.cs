@@ -27,8 +27,8 @@ public class FireShrine : MonoBehaviour
                     if (go.transform.childCount > 0)
                     {
                         // Only the shrine at the current path position lights, so shrines must be
-                        // clicked in playerPath order.
-                        if (playerPath[index].name == go.name)
+                        // clicked in playerPath order; once the path is complete, none does.
+                        if (index < playerPath.Length && playerPath[index].name == go.name)
                         {
                             Transform fire = go.transform.GetChild(0);
                             fire.gameObject.SetActive(true);
@@ -39,8 +39,7 @@ public class FireShrine : MonoBehaviour
             }
         }
 
-        // Once every path entry has been lit, index passes the last slot; further clicks would
-        // then index past the array.
+        // Once every path entry has been lit, index passes the last slot.
         if (index > playerPath.Length - 1)
         {
             Debug.Log("JEI!");
