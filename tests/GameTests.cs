@@ -23,7 +23,6 @@ public class GameTests
     private static GameObject Get(string name) => Engine.objects.First(o => o.name == name);
     private static PlayerControl Player => Get("Player").GetComponent<PlayerControl>();
     private static ShowPath Path => Get("PathShower").GetComponent<ShowPath>();
-    private static bool Plays(string name) => Get(name).GetComponent<ParticleSystem>()?.isPlaying ?? Get(name).GetComponent<AudioSource>().isPlaying;
     private static bool Lit(string shrine) => Get(shrine).transform.GetChild(0).gameObject.activeSelf;
     private int Count(string line) => log.ToString().Split(Environment.NewLine).Count(l => l == line);
 
@@ -104,6 +103,7 @@ public class GameTests
         Assert.Equal(1, Count("WIN"));
         Assert.Equal(Vector3.zero, Get("Player").transform.position);
         Assert.True(Get("WinParticle").activeSelf && Get("NextLevelUI").activeSelf);
+        // The timer's last reading, a frame before the table: 4.04 s at sway 1.
         Assert.Equal((200 - 4.04) * 3, Get("Scores").GetComponent<ScoreCounter>().points, 1.0);
         var timer = Get("Timer").GetComponent<Text>().text;
         Play("run 10");
@@ -117,7 +117,7 @@ public class GameTests
         var route = Path.pathObjects.ToArray();
         FireAt(Path.GetPathObjectByIndex(1));
         FireAt("CenterTable");
-        Assert.True(Plays("LoseParticle") && Plays("LoseSound"));
+        Assert.True(Get("LoseParticle").GetComponent<ParticleSystem>().isPlaying && Get("LoseSound").GetComponent<AudioSource>().isPlaying);
         Assert.False(Lit(Path.GetPathObjectByIndex(1)));
         Assert.True(Get("Guide").activeSelf);
         Assert.Equal(route, Path.pathObjects);
