@@ -81,9 +81,9 @@ public class ShowPath : MonoBehaviour
             }
             pc.EnablePlayer(false);
         }
-        else {
-            // Once index passes limit, control returns and the guide hides; this runs every frame
-            // until the next StartPath.
+        else if (ps.gameObject.activeSelf) {
+            // Once index passes limit, control returns and the guide hides, once a route, so a
+            // later EnablePlayer(false) (win, game over) holds until the next StartPath.
             pc.EnablePlayer(true);
             ps.gameObject.SetActive(false);
         }

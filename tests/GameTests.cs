@@ -108,6 +108,7 @@ public class GameTests
         var timer = Get("Timer").GetComponent<Text>().text;
         Play("run 10");
         Assert.Equal(timer, Get("Timer").GetComponent<Text>().text);
+        Assert.Equal(Vector3.zero, Get("Player").transform.position);
     }
 
     [Fact]
@@ -149,7 +150,7 @@ public class GameTests
         Assert.Equal(0.71f, Get("Player").transform.rotation.z, 2);
         Assert.Equal(1, Path.limit);
         Assert.NotEqual(0, Get("Scores").GetComponent<ScoreCounter>().points);
-        Play("axis Horizontal 1", "run 10");
+        Play("axis Horizontal 1", "run 200");
         Assert.Equal(Vector3.zero, Get("Player").transform.position);
     }
 
