@@ -31,8 +31,6 @@ public class PlayerControl : MonoBehaviour
         sp.gameObject.SetActive(false);
 
         playerStartPos = transform.position;
-
-        Vector3 startPos = transform.position;
         startRot = transform.rotation;
     }
 
