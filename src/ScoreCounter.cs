@@ -34,10 +34,8 @@ public class ScoreCounter : MonoBehaviour
         GameObject.Find("Points").GetComponent<Text>().text = points.ToString();
 
 
-        var mainCamera = Camera.main;
-        var body = mainCamera.GetComponent<DepthOfField>();
         // The blur aperture follows sway, so more mistakes blur the view more.
-        body.aperture = drunk;
+        Camera.main.GetComponent<DepthOfField>().aperture = drunk;
     }
 
     public void StartTimer()
